@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+
+public class ItemInScene
+{
+	public TravelObjectData tod;
+	public ItemData itemData;
+}
