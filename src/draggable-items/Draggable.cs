@@ -573,7 +573,7 @@ public class DraggableItem : TappableItem, IInputReceiver {
 		return false;
 	}
 	
-	public void DropDownToNearestSurface(bool withBounce, Surface addToSurface) {
+	public void DropDownToNearestSurface(bool withBounce = true, Surface addToSurface = null) {
 		if(fallDownSequence != null) {
 			fallDownSequence.Kill();
 		}

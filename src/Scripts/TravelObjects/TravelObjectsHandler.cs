@@ -352,7 +352,7 @@ public class TravelObjectsHandler : MonoBehaviour
 		AllObjectsInScene.Add(draggableItemData.uniqueID, itemInScene);
 	}
 
-	public void HandleObjectSceneRemoval(DraggableItemData itemData, bool shouldSpawnAgain)
+	public void HandleObjectSceneRemoval(DraggableItemData itemData, bool shouldSpawnAgain = true)
 	{
 		if (!AllObjectsInScene.ContainsKey(itemData.uniqueID))
 		{

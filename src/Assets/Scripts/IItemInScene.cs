@@ -1,0 +1,4 @@
+// Marks the things placed in a room (GeneralItem).
+public interface IItemInScene
+{
+}
