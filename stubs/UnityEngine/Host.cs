@@ -358,6 +358,7 @@ namespace UnityEngine
 	{
 		public string text { get; internal set; }
 		public byte[] bytes { get; internal set; }
+		public override string ToString() { return text; }
 	}
 
 	public static class Resources
@@ -379,10 +380,11 @@ namespace UnityEngine
 			return null;
 		}
 
+		// A file's assets (the sprites of an atlas), or everything in a folder and the folders below it.
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
-			List<Object> found;
-			return assets(path, out found) ? found.OfType<T>().ToArray() : new T[0];
+			string folder = path.TrimEnd('/');
+			return Host.assets.Where(a => a.Key == folder || a.Key.StartsWith(folder + "/")).SelectMany(a => a.Value).OfType<T>().ToArray();
 		}
 
 		public static void UnloadAsset(Object assetToUnload)
