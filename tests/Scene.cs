@@ -1,0 +1,57 @@
+// The shared scene helper of the job tests: scenes built by the example host (Program) or by a test's own
+// builder the same way, loaded through Application.LoadLevel, driven by touches and frames as a player would.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Scene
+{
+	// Loads a scene made by the builder, with a fresh save folder, and lets it start.
+	public static void Load(Action build)
+	{
+		Program.Register();
+		Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "TelvelixTownTests", Guid.NewGuid().ToString("N"));
+		Host.Scenes["Test"] = build;
+		Application.LoadLevel("Test");
+		Host.Run(0.5f);
+	}
+
+	// The Restaurant as the example builds it, plus what the test adds to it.
+	public static void Restaurant(Action more = null)
+	{
+		Load(() => { Program.BuildRestaurant(); if (more != null) more(); });
+	}
+
+	// A character from the example's prefab standing in the room, saved with it, as a room's own characters are.
+	public static Character Character(Vector3 position)
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/Anton"));
+		go.name = "Anton";
+		go.transform.parent = GameObject.Find("Characters").transform;
+		go.transform.position = position;
+		DraggableItemData data = go.AddComponent<DraggableItemData>();
+		data.uniqueID = "Character_Anton";
+		data.prefabPath = "Assets/Resources/Prefabs/Characters/Anton";
+		data.texturePath = "Graphics/Characters/Anton_SUFFIX/Character_Anton";
+		data.originalScene = "Restaurant";
+		return go.GetComponent<Character>();
+	}
+
+	public static Vector2 Screen(Vector3 world) { return Program.ScreenPoint(world); }
+
+	public static void Tap(Vector3 world) { Program.Tap(Screen(world)); }
+
+	// Touches the object and drags it so that it is held above the given world point.
+	public static void Drag(GameObject item, Vector3 to)
+	{
+		Program.Drag(Screen(item.transform.position), Screen(to));
+	}
+
+	public static T Find<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+}
