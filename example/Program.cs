@@ -98,6 +98,7 @@ public static class Program
 		MapLocationButton button = restaurant.AddComponent<MapLocationButton>();
 		button.levelToLoad = "Restaurant";
 		button.squash = beats.squashes[1];
+		button.zoomLevel = 1.5f;
 		button.door = Animated("Restaurant_Door", restaurant.transform, false);
 		button.fadeColor = Color.black;
 
@@ -256,10 +257,19 @@ public static class Program
 		Part(go, atlas, "_LegLeft", new Vector3(-0.3f, -1.2f, 0), "_Default");
 		Part(go, atlas, "_LegRight", new Vector3(0.3f, -1.2f, 0), "_Default");
 		GameObject head = Part(go, atlas, "_Head", new Vector3(0, 1.6f, 0), "");
-		BoxSurface<CharacterHeadSurface>(head, new Vector2(1.4f, 1.2f), Vector2.zero).hatPositionBottomEdge = new Vector3(0, 0.5f, 0);
+		CharacterHeadSurface headSurface = BoxSurface<CharacterHeadSurface>(head, new Vector2(1.4f, 1.2f), Vector2.zero);
+		headSurface.hatPositionBottomEdge = new Vector3(0, 0.5f, 0);
+		headSurface.mouthPosition = new Vector3(0, -0.3f, 0);
 		Part(head, atlas, "_Face_Default", new Vector3(0, 0, -0.01f), "");
 		BoxSurface<CharacterHandSurface>(Part(go, atlas, "_ArmLeft", new Vector3(-0.8f, 0.2f, 0), "_Default"), new Vector2(0.5f, 0.8f), Vector2.zero);
 		BoxSurface<CharacterHandSurface>(Part(go, atlas, "_ArmRight", new Vector3(0.8f, 0.2f, 0), "_Default"), new Vector2(0.5f, 0.8f), Vector2.zero);
+		foreach (string limb in new[] { "_ArmLeft", "_ArmRight", "_LegLeft", "_LegRight" })
+		{
+			Transform part = go.transform.Find(atlas + limb), pivot = new GameObject("Pivot" + limb).transform;
+			pivot.parent = go.transform;
+			pivot.localPosition = part.localPosition + new Vector3(0, 0.4f, 0);
+			part.gameObject.AddComponent<FollowLimb>().PivotTransform = pivot;
+		}
 		Character character = go.AddComponent<Character>();
 		character.leftArmSpriteRenderer = go.transform.Find(atlas + "_ArmLeft").GetComponent<SpriteRenderer>();
 		character.rightArmSpriteRenderer = go.transform.Find(atlas + "_ArmRight").GetComponent<SpriteRenderer>();
@@ -353,10 +363,16 @@ public static class Program
 			"Character_Anton_LegLeft_Default", "Character_Anton_LegRight_Default", "Character_Anton_LegLeft_Sitting",
 			"Character_Anton_LegRight_Sitting", "Character_Anton_LegLeft_Sleeping", "Character_Anton_LegRight_Sleeping");
 		Character("Anton");
-		Effect("EatParticles");
+		GameObject crumbs = new GameObject("EatParticles_Crumbs");
+		crumbs.transform.parent = Effect("EatParticles").transform;
+		crumbs.AddComponent<ParticleSystem>();
 		Effect("Zsleep_Particles");
-		Effect("SnottHolder");
-		foreach (string clip in new[] { "mapSelectLocation", "backButton", "callButton", "pickUpCharacter", "characterWalkFast", "characterWalkSlow", "characterPutOnWig", "tapHard", "pickupHard", "dropDownHard" })
+		GameObject snott = new GameObject("Snott");
+		snott.transform.parent = Effect("SnottHolder").transform;
+		snott.AddComponent<SpriteRenderer>().sprite = Art("Snott");
+		snott.AddComponent<Animator>();
+		Effect("FoodTransformParticles");
+		foreach (string clip in new[] { "mapSelectLocation", "backButton", "callButton", "pickUpCharacter", "characterWalkFast", "characterWalkSlow", "characterPutOnWig", "tapHard", "pickupHard", "dropDownHard", "makeFood", "puff" })
 			Clip(clip);
 	}
 }

@@ -16,4 +16,39 @@ public class Job01DragTests
 		Assert.Contains(bun.GetComponent<GeneralItem>(), table.ItemsOnSurface.ToArray());
 		Assert.Equal(table.TopEdge() + 0.3f, bun.transform.position.y, 2);
 	}
+
+	[Fact]
+	public void ItemsDroppedOnAShelfAStackOrAboveNothingRestRotatedOnTheirSurface()
+	{
+		Scene.Restaurant(() =>
+		{
+			GameObject shelf = new GameObject("Shelf");
+			shelf.transform.parent = GameObject.Find("Surfaces").transform;
+			shelf.transform.position = new Vector3(-2, 1.5f, 0);
+			Program.BoxSurface<ShelfSurface>(shelf, new Vector2(3, 0.3f), Vector2.zero);
+			Program.Atlas("Graphics/Restaurant/Items_" + Utilities.Instance.TextureSuffix() + "/Items_2", 1.4f, 0.2f, "Plate");
+			Program.Item<DraggableItem>("Plate", GameObject.Find("LooseItems").transform, new Vector3(1, -2, 0), "Restaurant", "Items_2").gameObject.AddComponent<StackableSurface>();
+			foreach (DraggableItem item in Object.FindObjectsOfType<DraggableItem>()) item.rotationOnShelf = 10;
+		});
+		DraggableItem steak = Scene.Find<DraggableItem>("Steak"), chicken = Scene.Find<DraggableItem>("Chicken"), bun = Scene.Find<DraggableItem>("Bun");
+		ShelfSurface shelf = Scene.Find<ShelfSurface>("Shelf");
+		StackableSurface plate = Scene.Find<StackableSurface>("Plate");
+		Surface floor = Scene.Find<Surface>("FloorSurfaceBottom");
+
+		Scene.Drag(steak.gameObject, new Vector3(-2, 2, 0));
+		Scene.Drag(chicken.gameObject, plate.transform.position + new Vector3(0, 0.3f, 0));
+		Scene.Drag(bun.gameObject, new Vector3(-5, 3, 0));
+
+		Assert.Same(shelf.transform, steak.transform.parent);
+		Assert.Contains(steak, shelf.ItemsOnSurface.ToArray());
+		Assert.Equal(shelf.BottomEdge(), steak.GetBottomPos(), 2);
+		Assert.Same(plate.transform, chicken.transform.parent);
+		Assert.Contains(chicken, plate.ItemsOnSurface.ToArray());
+		Assert.Equal(plate.TopEdge() + plate.yOffset, chicken.GetBottomPos(), 2);
+		Assert.Same(floor.transform, bun.transform.parent);
+		Assert.Contains(bun, floor.ItemsOnSurface.ToArray());
+		Assert.InRange(bun.GetBottomPos(), floor.BottomEdge(), floor.TopEdge());
+		foreach (DraggableItem item in new[] { steak, chicken, bun }) Assert.Equal(10, item.transform.eulerAngles.z, 1);
+		Assert.True(bun.GetSortingOrder() > steak.GetSortingOrder());
+	}
 }

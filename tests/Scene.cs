@@ -9,31 +9,32 @@ using Xunit;
 
 public static class Scene
 {
-	// Loads a scene made by the builder, with a fresh save folder, and lets it start.
-	public static void Load(Action build)
+	// Loads a scene made by the builder under that level name, with a fresh save folder, and lets it start.
+	public static void Load(Action build, string name = "Test")
 	{
 		Program.Register();
 		Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "TelvelixTownTests", Guid.NewGuid().ToString("N"));
-		Host.Scenes["Test"] = build;
-		Application.LoadLevel("Test");
+		Host.Scenes[name] = build;
+		Application.LoadLevel(name);
 		Host.Run(0.5f);
 	}
 
 	// The Restaurant as the example builds it, plus what the test adds to it.
 	public static void Restaurant(Action more = null)
 	{
-		Load(() => { Program.BuildRestaurant(); if (more != null) more(); });
+		Load(() => { Program.BuildRestaurant(); if (more != null) more(); }, "Restaurant");
 	}
 
 	// A character from the example's prefab standing in the room, saved with it, as a room's own characters are.
-	public static Character Character(Vector3 position)
+	// Under the id of the sidewalk's Anton of a first launch, the sidewalk's one takes its place.
+	public static Character Character(Vector3 position, string id = "Character_Anton")
 	{
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/Anton"));
 		go.name = "Anton";
 		go.transform.parent = GameObject.Find("Characters").transform;
 		go.transform.position = position;
 		DraggableItemData data = go.AddComponent<DraggableItemData>();
-		data.uniqueID = "Character_Anton";
+		data.uniqueID = id;
 		data.prefabPath = "Assets/Resources/Prefabs/Characters/Anton";
 		data.texturePath = "Graphics/Characters/Anton_SUFFIX/Character_Anton";
 		data.originalScene = "Restaurant";

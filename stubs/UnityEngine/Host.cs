@@ -16,7 +16,9 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		public static int ScreenWidth = 1024, ScreenHeight = 768;
 		public static float ScreenDpi = 132f;
-		public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "TelvelixTown");
+		// Another folder is another install: PlayerPrefs are read again from there.
+		static string persistentDataPath = Path.Combine(Path.GetTempPath(), "TelvelixTown");
+		public static string PersistentDataPath { get { return persistentDataPath; } set { persistentDataPath = value; PlayerPrefs.Forget(); } }
 		public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 

@@ -38,6 +38,11 @@ public class DraggableSidewalk : MonoBehaviour
 				Utilities.Instance.AddedToSidewalk(character);
 			}
 		}
+		// they stand in their places in the line, on the sidewalk, wherever they were when they left their room
+		foreach (Character character in positioner.CharactersOnSidewalk)
+		{
+			character.transform.localPosition = new Vector3(character.SidewalkPosition.x, character.SidewalkPosition.y, character.transform.localPosition.z);
+		}
 	}
 
 	public DraggableCharacter FollowingCharacter()
