@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-		internal static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>();
+		internal static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>(StringComparer.OrdinalIgnoreCase);
 		static readonly List<Touch> queuedTouches = new List<Touch>();
 		static readonly Dictionary<int, Vector2> lastTouch = new Dictionary<int, Vector2>();
 		static List<MonoBehaviour> pendingAwake;
@@ -234,7 +234,6 @@ namespace UnityEngine
 			map[source] = go;
 			map[source.transform] = go.transform;
 			go.tag = source.tag;
-			go.layer = source.layer;
 			go.isStatic = source.isStatic;
 			go.SetActive(source.activeSelf);
 			go.transform.parentT = parent;
@@ -382,11 +381,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A file's assets (the sprites of an atlas), or everything in a folder and the folders below it.
+		// A file's assets (the sprites of an atlas), or everything in a folder and the folders below it. Paths ignore case.
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			string folder = path.TrimEnd('/');
-			return Host.assets.Where(a => a.Key == folder || a.Key.StartsWith(folder + "/")).SelectMany(a => a.Value).OfType<T>().ToArray();
+			return Host.assets.Where(a => string.Equals(a.Key, folder, StringComparison.OrdinalIgnoreCase) || a.Key.StartsWith(folder + "/", StringComparison.OrdinalIgnoreCase)).SelectMany(a => a.Value).OfType<T>().ToArray();
 		}
 
 		public static void UnloadAsset(Object assetToUnload)

@@ -1,13 +1,6 @@
 using UnityEngine;
 
-// A tray carries up to 10 items (SurfaceManager); they are drawn just above the tray itself.
+// A tray carries up to 10 items (SurfaceManager).
 public class TraySurface : TabletopSurface
 {
-	public override void Awake()
-	{
-		base.Awake();
-		if (tabletopSprite == null) {
-			tabletopSprite = GetComponent<SpriteRenderer>();
-		}
-	}
 }

@@ -26,15 +26,9 @@ public class SpriteTextureLoader : MonoBehaviour
 
 	public static Sprite GetSprite(string atlasPath, string name)
 	{
-		Sprite[] sprites = Resources.LoadAll<Sprite>(Utilities.Instance.SetDefaultSuffixInPath(atlasPath));
-		if (sprites == null)
+		foreach (Sprite sprite in Resources.LoadAll<Sprite>(Utilities.Instance.SetDefaultSuffixInPath(atlasPath)))
 		{
-			return null;
-		}
-
-		foreach (Sprite sprite in sprites)
-		{
-			if (sprite != null && sprite.name == name)
+			if (sprite.name == name)
 			{
 				return sprite;
 			}
