@@ -51,4 +51,24 @@ public class Job01DragTests
 		foreach (DraggableItem item in new[] { steak, chicken, bun }) Assert.Equal(10, item.transform.eulerAngles.z, 1);
 		Assert.True(bun.GetSortingOrder() > steak.GetSortingOrder());
 	}
+
+	[Fact]
+	public void AnItemDroppedOverTheEndOfASlopedShelfIsPulledInsideItsOutline()
+	{
+		Scene.Restaurant(() =>
+		{
+			GameObject shelf = new GameObject("Shelf");
+			shelf.transform.parent = GameObject.Find("Surfaces").transform;
+			shelf.transform.position = new Vector3(2, 1.5f, 0);
+			shelf.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-1.5f, -0.2f), new Vector2(1.5f, -0.2f), new Vector2(1, 0.2f), new Vector2(-1, 0.2f) };
+			shelf.AddComponent<ShelfSurface>();
+		});
+		GameObject steak = GameObject.Find("Steak");
+
+		Scene.Drag(steak, new Vector3(3.9f, 2, 0));
+
+		Assert.Equal("Shelf", steak.transform.parent.name);
+		Assert.Equal(1.3f, steak.GetComponent<DraggableItem>().GetBottomPos(), 2);
+		Assert.Equal(3f, steak.transform.position.x, 2);
+	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 // Edges and corners of a PolygonCollider2D in the collider's local units (Surface).
 public class PolygonColliderUtilities
@@ -19,42 +20,22 @@ public class PolygonColliderUtilities
 
 	public float BottomEdge(PolygonCollider2D collider)
 	{
-		float minY = float.MaxValue;
-		foreach (Vector2 point in collider.points)
-		{
-			minY = Mathf.Min(minY, point.y);
-		}
-		return minY;
+		return collider.points.Min(point => point.y);
 	}
 
 	public float TopEdge(PolygonCollider2D collider)
 	{
-		float maxY = float.MinValue;
-		foreach (Vector2 point in collider.points)
-		{
-			maxY = Mathf.Max(maxY, point.y);
-		}
-		return maxY;
+		return collider.points.Max(point => point.y);
 	}
 
 	public float LeftEdge(PolygonCollider2D collider)
 	{
-		float minX = float.MaxValue;
-		foreach (Vector2 point in collider.points)
-		{
-			minX = Mathf.Min(minX, point.x);
-		}
-		return minX;
+		return collider.points.Min(point => point.x);
 	}
 
 	public float RightEdge(PolygonCollider2D collider)
 	{
-		float maxX = float.MinValue;
-		foreach (Vector2 point in collider.points)
-		{
-			maxX = Mathf.Max(maxX, point.x);
-		}
-		return maxX;
+		return collider.points.Max(point => point.x);
 	}
 
 	// Corners: the outermost point (in x) of the upper or lower half of the polygon.
