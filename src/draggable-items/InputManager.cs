@@ -102,21 +102,12 @@ public class InputManager : MonoBehaviour
 
 	IInputReceiver ReceiverAtPosition(Vector2 screenPosition)
 	{
-		if (Camera.main == null)
-		{
-			return null;
-		}
-
 		Vector3 worldPoint = Camera.main.ScreenToWorldPoint(screenPosition);
 		RaycastHit2D[] hits = Physics2D.RaycastAll(worldPoint, Vector2.zero);
 
 		IInputReceiver front = null;
 		foreach (RaycastHit2D hit in hits)
 		{
-			if (hit.collider == null)
-			{
-				continue;
-			}
 			IInputReceiver receiver = hit.collider.gameObject.GetComponent<IInputReceiver>();
 			if (receiver == null)
 			{

@@ -49,10 +49,7 @@ public class AnimatedButton : Button, IInputReceiver
 	// Fades the button out; it takes no more touches.
 	public void StartFadeAway()
 	{
-		if (collider2D != null)
-		{
-			collider2D.enabled = false;
-		}
+		collider2D.enabled = false;
 		StartCoroutine(FadeAway());
 	}
 
@@ -82,7 +79,7 @@ public class AnimatedButton : Button, IInputReceiver
 
 	public virtual int GetSortingOrder()
 	{
-		return renderer != null ? renderer.sortingOrder : 0;
+		return renderer.sortingOrder;
 	}
 
 	public float GetZValue()
