@@ -115,16 +115,22 @@ public class Job07KitchenTests
 		Assert.Equal(10, surface.NumberOfItems());
 	}
 
+	// a till that takes money, and a coin
+	static void TillAndCoin()
+	{
+		AnimatedSprite till = Program.Animated("Till", GameObject.Find("Surfaces").transform, false);
+		till.transform.position = new Vector3(5.5f, -1, 0);
+		Program.BoxSurface<MoneySurface>(till.gameObject, new Vector2(1, 0.6f), Vector2.zero);
+		Add<DraggableMoney>("Coin", new Vector3(4.5f, -3, 0));
+	}
+
 	[Fact]
 	public void TrashedItemsComeBackLaterAndTheTillTakesOnlyMoney()
 	{
 		Scene.Restaurant(() =>
 		{
 			Fixed<TrashCanSurface>("TrashCan", new Vector3(-5.5f, -3.1f, 0), new Vector2(1, 0.6f));
-			AnimatedSprite till = Program.Animated("Till", GameObject.Find("Surfaces").transform, false);
-			till.transform.position = new Vector3(5.5f, -1, 0);
-			Program.BoxSurface<MoneySurface>(till.gameObject, new Vector2(1, 0.6f), Vector2.zero);
-			Add<DraggableMoney>("Coin", new Vector3(4.5f, -3, 0));
+			TillAndCoin();
 		});
 		GameObject bun = GameObject.Find("Bun"), coin = GameObject.Find("Coin"), till = GameObject.Find("Till");
 
@@ -185,10 +191,7 @@ public class Job07KitchenTests
 		Scene.Restaurant(() =>
 		{
 			Fixed<HookSurface>("Hook", new Vector3(-2, -0.5f, 0), new Vector2(1.5f, 1.5f));
-			AnimatedSprite till = Program.Animated("Till", GameObject.Find("Surfaces").transform, false);
-			till.transform.position = new Vector3(5.5f, -1, 0);
-			Program.BoxSurface<MoneySurface>(till.gameObject, new Vector2(1, 0.6f), Vector2.zero);
-			Add<DraggableMoney>("Coin", new Vector3(4.5f, -3, 0));
+			TillAndCoin();
 		});
 		GameObject bun = GameObject.Find("Bun"), coin = GameObject.Find("Coin"), pan = GameObject.Find("FryingPan");
 		Surface table = Scene.Find<Surface>("Table"), hook = Scene.Find<Surface>("Hook"), till = Scene.Find<Surface>("Till");
