@@ -7,7 +7,6 @@ public class InputManager : MonoBehaviour
 	private class TouchInfo
 	{
 		public IInputReceiver receiver;
-		public Object receiverObject;
 		public Vector2 startPosition;
 		public bool dragged;
 	}
@@ -46,7 +45,6 @@ public class InputManager : MonoBehaviour
 
 		TouchInfo info = new TouchInfo();
 		info.receiver = receiver;
-		info.receiverObject = receiver as Object;
 		info.startPosition = touch.position;
 		touches[touch.fingerId] = info;
 
@@ -92,7 +90,7 @@ public class InputManager : MonoBehaviour
 		{
 			return null;
 		}
-		if (info.receiverObject == null)
+		if ((info.receiver as Object) == null)
 		{
 			touches.Remove(fingerId);
 			return null;

@@ -149,10 +149,7 @@ namespace UnityEngine
 				b.StopAllCoroutines();
 			}
 			Component comp = obj as Component;
-			if (comp != null && !(comp is Transform && !comp.gameObject.destroyed && go == null))
-			{
-				if (!(comp is Transform)) comp.gameObject.components.Remove(comp);
-			}
+			if (comp != null && !(comp is Transform)) comp.gameObject.components.Remove(comp);
 			obj.destroyed = true;
 		}
 
@@ -369,7 +366,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			List<Object> found;
-			if (assets(path, out found))
+			if (Host.assets.TryGetValue(path, out found))
 				foreach (Object o in found) if (type.IsInstanceOfType(o)) return o;
 			if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
 			foreach (string ext in new[] { ".xml", ".txt", ".bytes" })
@@ -392,8 +389,6 @@ namespace UnityEngine
 		{
 			// The player frees the asset's memory; here it stays loadable, as a Load after unloading gives it again.
 		}
-
-		static bool assets(string path, out List<Object> found) { return Host.assets.TryGetValue(path, out found); }
 	}
 
 	public static class PlayerPrefs

@@ -39,14 +39,8 @@ namespace UnityEngine
 				Vector2[] path = WorldPath();
 				float z = transform.position.z;
 				if (path.Length == 0) return new Bounds(new Vector3(transform.position.x, transform.position.y, z), Vector3.zero);
-				Vector3 min = new Vector3(path[0].x, path[0].y, z), max = min;
-				foreach (Vector2 p in path)
-				{
-					min.x = Math.Min(min.x, p.x); min.y = Math.Min(min.y, p.y);
-					max.x = Math.Max(max.x, p.x); max.y = Math.Max(max.y, p.y);
-				}
-				Bounds b = new Bounds();
-				b.SetMinMax(min, max);
+				Bounds b = new Bounds(new Vector3(path[0].x, path[0].y, z), Vector3.zero);
+				foreach (Vector2 p in path) b.Encapsulate(new Vector3(p.x, p.y, z));
 				return b;
 			}
 		}

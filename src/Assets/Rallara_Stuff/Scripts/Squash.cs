@@ -30,11 +30,8 @@ public class Squash : MonoBehaviour
 		float amount = big ? bigSquashAmount : squashAmount;
 		Vector3 squashed = new Vector3(originalScale.x * (1f + amount), originalScale.y * (1f - amount), originalScale.z);
 
-		KillSequence();
-		squashSequence = new Sequence();
-		squashSequence.Append(HOTween.To(transform, squashTime, new TweenParms().Prop("localScale", squashed).Ease(EaseType.EaseOutQuad)));
-		squashSequence.Append(HOTween.To(transform, squashTime * 2f, new TweenParms().Prop("localScale", originalScale).Ease(EaseType.EaseOutSine)));
-		squashSequence.Play();
+		PlaySequence(HOTween.To(transform, squashTime, new TweenParms().Prop("localScale", squashed).Ease(EaseType.EaseOutQuad)),
+		             HOTween.To(transform, squashTime * 2f, new TweenParms().Prop("localScale", originalScale).Ease(EaseType.EaseOutSine)));
 	}
 
 	public void SetPushed(bool pushed)
@@ -46,10 +43,7 @@ public class Squash : MonoBehaviour
 		isPushed = pushed;
 
 		Vector3 target = pushed ? originalScale * pushedScale : originalScale;
-		KillSequence();
-		squashSequence = new Sequence();
-		squashSequence.Append(HOTween.To(transform, squashTime, new TweenParms().Prop("localScale", target).Ease(pushed ? EaseType.EaseOutQuad : EaseType.EaseOutSine)));
-		squashSequence.Play();
+		PlaySequence(HOTween.To(transform, squashTime, new TweenParms().Prop("localScale", target).Ease(pushed ? EaseType.EaseOutQuad : EaseType.EaseOutSine)));
 	}
 
 	// No more squashing: back to its own size for good.
@@ -57,17 +51,21 @@ public class Squash : MonoBehaviour
 	{
 		stopped = true;
 		isPushed = false;
-		KillSequence();
-		squashSequence = new Sequence();
-		squashSequence.Append(HOTween.To(transform, squashTime, new TweenParms().Prop("localScale", originalScale).Ease(EaseType.EaseOutSine)));
-		squashSequence.Play();
+		PlaySequence(HOTween.To(transform, squashTime, new TweenParms().Prop("localScale", originalScale).Ease(EaseType.EaseOutSine)));
 	}
 
-	void KillSequence()
+	// The scale tweens, one after the other, in place of the ones under way.
+	void PlaySequence(params Tweener[] tweens)
 	{
 		if (squashSequence != null)
 		{
 			squashSequence.Kill();
 		}
+		squashSequence = new Sequence();
+		foreach (Tweener tween in tweens)
+		{
+			squashSequence.Append(tween);
+		}
+		squashSequence.Play();
 	}
 }
