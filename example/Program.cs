@@ -118,12 +118,13 @@ public static class Program
 		SpriteRenderer table = SpriteObject("Table", GameObject.Find("Surfaces").transform, new Vector3(-2, -1.5f, 0), "Table", 0);
 		BoxSurface<TabletopSurface>(table.gameObject, new Vector2(4, 0.4f), new Vector2(0, 0.3f)).tabletopSprite = table;
 		Static(table.gameObject, "Table");
-		GameObject pan = Item<DraggableContainer>("FryingPan", GameObject.Find("LooseItems").transform, new Vector3(3, -3.1f, 0), "Restaurant", "Items_1").gameObject;
+		Transform loose = GameObject.Find("LooseItems").transform;
+		GameObject pan = Item<DraggableContainer>("FryingPan", loose, new Vector3(3, -3.1f, 0), "Restaurant", "Items_1").gameObject;
 		FryingContainerSurface fry = BoxSurface<FryingContainerSurface>(pan, new Vector2(1.6f, 0.6f), Vector2.zero);
 		fry.canCookFood = true;
-		Item<DraggableItem>("Bun", GameObject.Find("LooseItems").transform, new Vector3(-3, -3, 0), "Restaurant", "Items_1").isEdible = true;
-		Item<DraggableItem>("Steak", GameObject.Find("LooseItems").transform, new Vector3(-1, -3, 0), "Restaurant", "Items_1").isEdible = true;
-		Item<DraggableItem>("Chicken", GameObject.Find("LooseItems").transform, new Vector3(1, -3, 0), "Restaurant", "Items_1").isEdible = true;
+		Item<DraggableItem>("Bun", loose, new Vector3(-3, -3, 0), "Restaurant", "Items_1").isEdible = true;
+		Item<DraggableItem>("Steak", loose, new Vector3(-1, -3, 0), "Restaurant", "Items_1").isEdible = true;
+		Item<DraggableItem>("Chicken", loose, new Vector3(1, -3, 0), "Restaurant", "Items_1").isEdible = true;
 
 		SpriteRenderer back = SpriteObject("BackButton", null, new Vector3(-6, 4.3f, 0), "Back_Button", 9000);
 		back.gameObject.AddComponent<BoxCollider2D>();
@@ -231,13 +232,7 @@ public static class Program
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
 		go.transform.position = position;
-		string path = "Graphics/" + room + "/Items_SUFFIX/" + atlas;
-		SpriteRenderer r = go.AddComponent<SpriteRenderer>();
-		r.sprite = SpriteTextureLoader.GetSprite(path, name);
-		SpriteTextureLoader loader = go.AddComponent<SpriteTextureLoader>();
-		loader.spritePath = path;
-		loader.spriteName = name;
-		go.AddComponent<BoxCollider2D>().size = r.sprite.bounds.size;
+		AtlasSprite(go, "Graphics/" + room + "/Items_SUFFIX/" + atlas, name);
 		DraggableItemData data = go.AddComponent<DraggableItemData>();
 		data.uniqueID = room + "_" + name;
 		data.prefabPath = "Assets/Resources/Prefabs/Items/" + name + ".prefab";
@@ -320,14 +315,20 @@ public static class Program
 	{
 		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 		Host.AddAsset(path, go);
+		AtlasSprite(go, atlasPath, sprite);
+		go.AddComponent<T>().isEdible = true;
+		return go;
+	}
+
+	// The sprite of that name from its atlas, as its SpriteTextureLoader loads it, and a tap area of its size.
+	static void AtlasSprite(GameObject go, string atlasPath, string sprite)
+	{
 		SpriteRenderer r = go.AddComponent<SpriteRenderer>();
 		r.sprite = SpriteTextureLoader.GetSprite(atlasPath, sprite);
 		SpriteTextureLoader loader = go.AddComponent<SpriteTextureLoader>();
 		loader.spritePath = atlasPath;
 		loader.spriteName = sprite;
 		go.AddComponent<BoxCollider2D>().size = r.sprite.bounds.size;
-		go.AddComponent<T>().isEdible = true;
-		return go;
 	}
 
 	public static GameObject Effect(string name)

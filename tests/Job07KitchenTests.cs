@@ -7,13 +7,6 @@ public class Job07KitchenTests
 {
 	// A dragged item is held a finger's breadth above the touch: touching this far below a point holds the item over it.
 	static readonly Vector3 Held = new Vector3(0, -0.5f, 0);
-	const string Items = "Graphics/Restaurant/Items_SUFFIX/Items_1";
-
-	static T Add<T>(string name, Vector3 at, Transform parent = null) where T : DraggableItem
-	{
-		if (SpriteTextureLoader.GetSprite(Items, name) == null) Program.Atlas(Items.Replace("SUFFIX", Utilities.Instance.TextureSuffix()), 1, 0.6f, name);
-		return Program.Item<T>(name, parent ?? GameObject.Find("LooseItems").transform, at, "Restaurant", "Items_1");
-	}
 
 	static T Fixed<T>(string name, Vector3 at, Vector2 size) where T : Surface
 	{
@@ -67,11 +60,11 @@ public class Job07KitchenTests
 		Scene.Restaurant(() =>
 		{
 			Transform pan = GameObject.Find("FryingPan").transform;
-			DraggableItem radio = Add<DraggableItem>("Radio", new Vector3(2.6f, -3, 0), pan);
+			DraggableItem radio = Scene.Item<DraggableItem>("Radio", new Vector3(2.6f, -3, 0), pan);
 			radio.gameObject.AddComponent<AudioParams>();
 			radio.gameObject.AddComponent<ToggleRadio>();
-			Add<DraggableItem>("Potato", new Vector3(3.4f, -3, 0), pan).isEdible = true;
-			Add<DraggableItem>("Fish", new Vector3(4.6f, -3, 0));
+			Scene.Item<DraggableItem>("Potato", new Vector3(3.4f, -3, 0), pan).isEdible = true;
+			Scene.Item<DraggableItem>("Fish", new Vector3(4.6f, -3, 0));
 		});
 
 		Drop(GameObject.Find("Fish"), GameObject.Find("Potato"));
@@ -85,7 +78,7 @@ public class Job07KitchenTests
 	{
 		Scene.Restaurant(() =>
 		{
-			DraggableContainer pot = Add<DraggableContainer>("Pot", new Vector3(-5.5f, -3.1f, 0));
+			DraggableContainer pot = Scene.Item<DraggableContainer>("Pot", new Vector3(-5.5f, -3.1f, 0));
 			Program.BoxSurface<ContainerSurface>(pot.gameObject, new Vector2(1.6f, 0.6f), Vector2.zero);
 			for (int i = 0; i < 8; i++) Program.SpriteObject("Pea" + i, pot.transform, new Vector3(-5.5f, -3, 0), "Pea", 0).gameObject.AddComponent<DraggableItem>();
 			GameObject.Find("Bun").GetComponent<DraggableItem>().rotationInContainer = 30;
@@ -121,7 +114,7 @@ public class Job07KitchenTests
 		AnimatedSprite till = Program.Animated("Till", GameObject.Find("Surfaces").transform, false);
 		till.transform.position = new Vector3(5.5f, -1, 0);
 		Program.BoxSurface<MoneySurface>(till.gameObject, new Vector2(1, 0.6f), Vector2.zero);
-		Add<DraggableMoney>("Coin", new Vector3(4.5f, -3, 0));
+		Scene.Item<DraggableMoney>("Coin", new Vector3(4.5f, -3, 0));
 	}
 
 	[Fact]

@@ -4,14 +4,6 @@ using Xunit;
 
 public class Job24ItemBehaviourTests
 {
-	static readonly string items = "Graphics/Restaurant/Items_" + Utilities.Instance.TextureSuffix() + "/Items_1";
-
-	static T Item<T>(string name, Vector3 at) where T : DraggableItem
-	{
-		Program.Atlas(items, 1, 0.6f, name);
-		return Program.Item<T>(name, GameObject.Find("LooseItems").transform, at, "Restaurant", "Items_1");
-	}
-
 	static Transform Hand(Component clock, string name)
 	{
 		Transform hand = new GameObject(name).transform;
@@ -32,13 +24,13 @@ public class Job24ItemBehaviourTests
 		{
 			Program.Effect("ConfettiParticles");
 			Program.Effect("CleaningSpongeParticels");
-			Item<DraggablePartyPopper>("PartyPopper", new Vector3(-5, -3, 0));
-			Item<DraggableItem>("Sponge", new Vector3(5, -3, 0)).gameObject.AddComponent<Emitter>();
-			Computer computer = Item<Computer>("Computer", new Vector3(-3, 0, 0));
+			Scene.Item<DraggablePartyPopper>("PartyPopper", new Vector3(-5, -3, 0));
+			Scene.Item<DraggableItem>("Sponge", new Vector3(5, -3, 0)).gameObject.AddComponent<Emitter>();
+			Computer computer = Scene.Item<Computer>("Computer", new Vector3(-3, 0, 0));
 			computer.textMesh = new GameObject("ComputerText").AddComponent<TextMesh>();
 			computer.textMesh.transform.parent = computer.transform;
 			computer.gameObject.AddComponent<AudioParams>();
-			ClockBehaviour clock = Item<DraggableClock>("Clock", new Vector3(-1, 0, 0)).GetComponent<ClockBehaviour>();
+			ClockBehaviour clock = Scene.Item<DraggableClock>("Clock", new Vector3(-1, 0, 0)).GetComponent<ClockBehaviour>();
 			clock.hours = Hand(clock, "Hours");
 			clock.minutes = Hand(clock, "Minutes");
 		});
@@ -87,7 +79,7 @@ public class Job24ItemBehaviourTests
 			Program.Clip("guitar");
 			anton = Scene.Character(new Vector3(2, -2.5f, 0), "Restaurant_Anton");
 			anton.gameObject.AddComponent<EyeBlink>().OpenEyesSpriteRenderer = anton.transform.Find("Character_Anton_Head/Character_Anton_Face_Default").GetComponent<SpriteRenderer>();
-			Item<DraggableItem>("Guitar", new Vector3(-5, -3, 0)).gameObject.AddComponent<Instrument>();
+			Scene.Item<DraggableItem>("Guitar", new Vector3(-5, -3, 0)).gameObject.AddComponent<Instrument>();
 		});
 
 		SpriteRenderer face = anton.GetComponent<EyeBlink>().OpenEyesSpriteRenderer;

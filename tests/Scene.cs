@@ -41,6 +41,14 @@ public static class Scene
 		return go.GetComponent<Character>();
 	}
 
+	// A loose item of the Restaurant, its sprite added to the room's item atlas unless it is there already.
+	public static T Item<T>(string name, Vector3 at, Transform parent = null) where T : DraggableItem
+	{
+		const string items = "Graphics/Restaurant/Items_SUFFIX/Items_1";
+		if (SpriteTextureLoader.GetSprite(items, name) == null) Program.Atlas(Utilities.Instance.SetDefaultSuffixInPath(items), 1, 0.6f, name);
+		return Program.Item<T>(name, parent ?? GameObject.Find("LooseItems").transform, at, "Restaurant", "Items_1");
+	}
+
 	public static Vector2 Screen(Vector3 world) { return Program.ScreenPoint(world); }
 
 	public static void Tap(Vector3 world) { Program.Tap(Screen(world)); }
