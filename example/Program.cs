@@ -1,6 +1,6 @@
 // The host of Telvelix Town. In Unity the editor's scenes and the player do this part: here it registers the
-// scenes the game's classes need ("Map" and the room "Restaurant"), the blank placeholder art, clips and prefabs
-// they load, loads the Map, and plays the touches read from standard input, one command a line:
+// scenes the game's classes need ("Intro", "StartScreen", "Map" and the room "Restaurant"), the blank placeholder
+// art, clips and prefabs they load, loads the Intro, and plays the touches read from standard input, one command a line:
 //   tap x y | drag x1 y1 x2 y2 | wait seconds | screen
 // Positions are screen pixels (origin bottom-left, 1024x768). At the end of input it prints the screen and quits.
 using System;
@@ -13,7 +13,7 @@ public static class Program
 	public static void Main()
 	{
 		Register();
-		Application.LoadLevel("Map");
+		Application.LoadLevel("Intro");
 		Host.Run(3f);
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -72,9 +72,26 @@ public static class Program
 
 	public static void Register()
 	{
+		Host.Scenes["Intro"] = () => new GameObject("Intro").AddComponent<Intro>().white = new Texture2D(1, 1);
+		Host.Scenes["StartScreen"] = BuildStartScreen;
 		Host.Scenes["Map"] = BuildMap;
 		Host.Scenes["Restaurant"] = BuildRestaurant;
 		AddAssets();
+	}
+
+	// The title: the music bounces the Play button and sways the logo; Play starts the game at the Map.
+	public static void BuildStartScreen()
+	{
+		MainCamera();
+		new GameObject("InputManager").AddComponent<InputManager>();
+		new GameObject("SceneSwitch").AddComponent<SceneSwitch>();
+		GameObject music = new GameObject("TitleMusic");
+		music.AddComponent<AudioSource>().clip = Clip("titleMusic", 16);
+		TitleMusic title = music.AddComponent<TitleMusic>();
+		SpriteRenderer play = SpriteObject("PlayGame", null, new Vector3(0, -2, 0), "PlayGame", 10);
+		play.gameObject.AddComponent<BoxCollider2D>();
+		title.playGameButton = play.gameObject.AddComponent<PlayGame>();
+		title.logo = SpriteObject("Logo", null, new Vector3(0, 2, 0), "Logo", 10).gameObject.AddComponent<BeatSway>();
 	}
 
 	public static void BuildMap()

@@ -3,27 +3,16 @@ using Xunit;
 
 public class Job23IntroTitleTests
 {
-	static void BuildStartScreen()
-	{
-		Program.MainCamera();
-		GameObject music = new GameObject("TitleMusic");
-		music.AddComponent<AudioSource>().clip = Program.Clip("titleMusic", 16);
-		TitleMusic title = music.AddComponent<TitleMusic>();
-		title.playGameButton = Program.SpriteObject("PlayGame", null, new Vector3(0, -2, 0), "PlayGame", 10).gameObject.AddComponent<PlayGame>();
-		title.logo = Program.SpriteObject("Logo", null, new Vector3(0, 2, 0), "Logo", 10).gameObject.AddComponent<BeatSway>();
-	}
-
 	[Theory]
 	[InlineData(768, "Telvelix_Town_960.mp4")]
 	[InlineData(1536, "Telvelix_Town_1280.mp4")]
-	public void TheIntroPlaysItsMovieThenTheTitleBouncesAndSwaysToTheMusic(int screenHeight, string movie)
+	public void TheIntroPlaysItsMovieThenTheTitleBouncesAndSwaysToTheMusicAndPlayLoadsTheMap(int screenHeight, string movie)
 	{
 		Program.Register();
 		Host.ScreenHeight = screenHeight;
 		try
 		{
-			Host.Scenes["StartScreen"] = BuildStartScreen;
-			Scene.Load(() => new GameObject("Intro").AddComponent<Intro>().white = new Texture2D(1, 1), "Intro");
+			Scene.Load(Host.Scenes["Intro"], "Intro");
 		}
 		finally { Host.ScreenHeight = 768; }
 		Assert.Equal(movie, Handheld.lastMoviePath);
@@ -41,5 +30,9 @@ public class Job23IntroTitleTests
 		}
 		Assert.True(biggest > 1.1f);
 		Assert.True(lowest < -1 && highest > 1);
+
+		Scene.Tap(play.position);
+		Host.Run(1);
+		Assert.Equal("Map", Application.loadedLevelName);
 	}
 }

@@ -1,18 +1,18 @@
 using UnityEngine;
 using Holoville.HOTween;
 
-// The title screen's play button; TitleMusic bounces it on the beat.
-public class PlayGame : MonoBehaviour
+// The title screen's play button; TitleMusic bounces it on the beat, a tap starts the game at the Map.
+public class PlayGame : AnimatedButton
 {
 	public float bounceScale = 1.15f;
 	public float bounceTime = 0.12f;
 
-	private Vector3 originalScale;
 	private Sequence bounceSequence;
 
-	void Awake()
+	public override void Tap(Vector2 position, Vector2 startPosition, int fingerId)
 	{
-		originalScale = transform.localScale;
+		base.Tap(position, startPosition, fingerId);
+		SceneSwitch.Instance.StartFadeOutCustom("Map", false);
 	}
 
 	public void Bounce()
