@@ -76,6 +76,7 @@ public static class Program
 		Host.Scenes["StartScreen"] = BuildStartScreen;
 		Host.Scenes["Map"] = BuildMap;
 		Host.Scenes["Restaurant"] = BuildRestaurant;
+		Host.ExecutionOrder[typeof(LightManager)] = 100;
 		AddAssets();
 	}
 
@@ -136,12 +137,11 @@ public static class Program
 		BoxSurface<TabletopSurface>(table.gameObject, new Vector2(4, 0.4f), new Vector2(0, 0.3f)).tabletopSprite = table;
 		Static(table.gameObject, "Table");
 		Transform loose = GameObject.Find("LooseItems").transform;
-		GameObject pan = Item<DraggableContainer>("FryingPan", loose, new Vector3(3, -3.1f, 0), "Restaurant", "Items_1").gameObject;
-		FryingContainerSurface fry = BoxSurface<FryingContainerSurface>(pan, new Vector2(1.6f, 0.6f), Vector2.zero);
-		fry.canCookFood = true;
-		Item<DraggableItem>("Bun", loose, new Vector3(-3, -3, 0), "Restaurant", "Items_1").isEdible = true;
-		Item<DraggableItem>("Steak", loose, new Vector3(-1, -3, 0), "Restaurant", "Items_1").isEdible = true;
-		Item<DraggableItem>("Chicken", loose, new Vector3(1, -3, 0), "Restaurant", "Items_1").isEdible = true;
+		Placed("FryingPan", loose, new Vector3(3, -3.1f, 0), "Restaurant");
+		Placed("Bun", loose, new Vector3(-3, -3, 0), "Restaurant");
+		Placed("Steak", loose, new Vector3(-1, -3, 0), "Restaurant");
+		Placed("Chicken", loose, new Vector3(1, -3, 0), "Restaurant");
+		Placed("Lamp", loose, new Vector3(-4.2f, -3, 0), "Restaurant");
 
 		SpriteRenderer back = SpriteObject("BackButton", null, new Vector3(-6, 4.3f, 0), "Back_Button", 9000);
 		back.gameObject.AddComponent<BoxCollider2D>();
@@ -201,6 +201,7 @@ public static class Program
 		Static(surface, "SidewalkSurface");
 		new GameObject("SidewalkCharacterPositioner").AddComponent<SidewalkCharacterPositioner>();
 		GameObject button = new GameObject("SidewalkButton");
+		button.transform.parent = new GameObject("SidewalkButtonHolder").transform;
 		button.transform.position = new Vector3(5.8f, -4.2f, 0);
 		button.AddComponent<SidewalkButton>();
 		new GameObject("TravelObjectsHandler").AddComponent<TravelObjectsHandler>();
@@ -247,15 +248,28 @@ public static class Program
 	public static T Item<T>(string name, Transform parent, Vector3 position, string room, string atlas) where T : DraggableItem
 	{
 		GameObject go = new GameObject(name);
+		AtlasSprite(go, "Graphics/" + room + "/Items_SUFFIX/" + atlas, name);
+		Place(go, parent, position, room);
+		return go.AddComponent<T>();
+	}
+
+	// An item as a scene holds it: an instance of its prefab (Prefabs/Items/<name>), saved with the room.
+	public static void Placed(string name, Transform parent, Vector3 position, string room)
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Items/" + name));
+		go.name = name;
+		Place(go, parent, position, room);
+	}
+
+	static void Place(GameObject go, Transform parent, Vector3 position, string room)
+	{
 		go.transform.parent = parent;
 		go.transform.position = position;
-		AtlasSprite(go, "Graphics/" + room + "/Items_SUFFIX/" + atlas, name);
 		DraggableItemData data = go.AddComponent<DraggableItemData>();
-		data.uniqueID = room + "_" + name;
-		data.prefabPath = "Assets/Resources/Prefabs/Items/" + name + ".prefab";
+		data.uniqueID = room + "_" + go.name;
+		data.prefabPath = "Assets/Resources/Prefabs/Items/" + go.name + ".prefab";
 		data.originalScene = room;
 		data.texturePath = "Graphics/" + room + "/Items_SUFFIX/";
-		return go.AddComponent<T>();
 	}
 
 	// A character as its prefab is built: body parts named Character_<Name>_<Part>, head and hands are surfaces.
@@ -327,14 +341,13 @@ public static class Program
 		return clip;
 	}
 
-	// A food prefab as RecipeBank instantiates it: a draggable, edible item with its sprite.
-	public static GameObject Prefab<T>(string path, string sprite, string atlasPath) where T : DraggableItem
+	// An item's prefab as RecipeBank and TravelObjectsHandler instantiate it: a draggable item with its sprite.
+	public static T Prefab<T>(string path, string sprite, string atlasPath) where T : DraggableItem
 	{
 		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 		Host.AddAsset(path, go);
 		AtlasSprite(go, atlasPath, sprite);
-		go.AddComponent<T>().isEdible = true;
-		return go;
+		return go.AddComponent<T>();
 	}
 
 	// The sprite of that name from its atlas, as its SpriteTextureLoader loads it, and a tap area of its size.
@@ -364,9 +377,16 @@ public static class Program
 		assetsAdded = true;
 		string suffix = Utilities.Instance.TextureSuffix();
 		Atlas("Graphics/Restaurant/Items_" + suffix + "/Items_1", 1, 0.6f, "Bun", "Steak", "Chicken", "Fish", "SteakFried", "ChickenFried", "FishFried", "FryingPan");
+		Atlas("Graphics/Restaurant/Items_" + suffix + "/Items_1", 0.6f, 1.5f, "Lamp");
 		Atlas("Graphics/Food/Items_" + suffix + "/Food_1", 1.2f, 0.8f, "Burger", "ChickenBurger", "HotDog");
-		Prefab<DraggableItem>("Prefabs/Food/Burger", "Burger", "Graphics/Food/Items_SUFFIX/Food_1");
-		Prefab<DraggableItem>("Prefabs/Food/ChickenBurger", "ChickenBurger", "Graphics/Food/Items_SUFFIX/Food_1");
+		Prefab<DraggableItem>("Prefabs/Food/Burger", "Burger", "Graphics/Food/Items_SUFFIX/Food_1").isEdible = true;
+		Prefab<DraggableItem>("Prefabs/Food/ChickenBurger", "ChickenBurger", "Graphics/Food/Items_SUFFIX/Food_1").isEdible = true;
+		const string items = "Graphics/Restaurant/Items_SUFFIX/Items_1";
+		foreach (string food in new[] { "Bun", "Steak", "Chicken" })
+			Prefab<DraggableItem>("Prefabs/Items/" + food, food, items).isEdible = true;
+		BoxSurface<FryingContainerSurface>(Prefab<DraggableContainer>("Prefabs/Items/FryingPan", "FryingPan", items).gameObject, new Vector2(1.6f, 0.6f), Vector2.zero).canCookFood = true;
+		// a floor lamp, on, that lights 5 units around it and the background
+		Prefab<DraggableItem>("Prefabs/Items/Lamp", "Lamp", items).gameObject.AddComponent<LightSource>().range = 5;
 		Atlas("Graphics/GUI/Buttons_" + suffix + "/Buttons_2", 1, 1, "CharacterPicker_Button", "CharacterClose_Button");
 		Atlas("Graphics/Backgrounds/CharacterPicker_Backgrounds/Restaurant/" + suffix + "/", 4, 2, "Sidewalk_1", "Sidewalk_2", "Sidewalk_3");
 		Blank("Background", 20, 10);

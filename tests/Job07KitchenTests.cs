@@ -54,7 +54,7 @@ public class Job07KitchenTests
 	[Fact]
 	public void FishCookedInThePanBesideARadioMakesItTooHot()
 	{
-		Program.Prefab<DraggableItem>("Prefabs/Food/FishNChips", "Burger", "Graphics/Food/Items_SUFFIX/Food_1");
+		Program.Prefab<DraggableItem>("Prefabs/Food/FishNChips", "Burger", "Graphics/Food/Items_SUFFIX/Food_1").isEdible = true;
 		Program.Effect("NotesParticels");
 		Program.Clip("musicTooHot");
 		Scene.Restaurant(() =>

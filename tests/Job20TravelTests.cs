@@ -6,7 +6,7 @@ using Xunit;
 
 public class Job20TravelTests
 {
-	// A second room, "Store", with only what every room has, and a prefab for the Restaurant's Bun to travel as.
+	// A second room, "Store", with only what every room has.
 	static void Store()
 	{
 		Program.Register();
@@ -14,8 +14,6 @@ public class Job20TravelTests
 		string suffix = Utilities.Instance.TextureSuffix();
 		if (Resources.LoadAll<Sprite>("Graphics/Backgrounds/CharacterPicker_Backgrounds/Store/" + suffix).Length == 0)
 			Program.Atlas("Graphics/Backgrounds/CharacterPicker_Backgrounds/Store/" + suffix + "/", 4, 2, "Sidewalk_1", "Sidewalk_2", "Sidewalk_3");
-		if (Resources.Load<GameObject>("Prefabs/Items/Bun") == null)
-			Program.Prefab<DraggableItem>("Prefabs/Items/Bun", "Bun", "Graphics/Restaurant/Items_SUFFIX/Items_1");
 	}
 
 	static string SaveFile { get { return Path.Combine(Application.persistentDataPath, "PersistentData_TelvelixTown.xml"); } }

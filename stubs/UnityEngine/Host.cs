@@ -21,6 +21,9 @@ namespace UnityEngine
 		public static string PersistentDataPath { get { return persistentDataPath; } set { persistentDataPath = value; PlayerPrefs.Forget(); } }
 		public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		// The project's Script Execution Order: scripts of a type with a lower number get Awake, Start and Update
+		// before the others of a frame; types not set run at 0, in the order they were added.
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 
 		internal static event Action Tick;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -105,7 +108,13 @@ namespace UnityEngine
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
 			foreach (GameObject go in objects.ToArray())
 				if (go.activeInHierarchy) all.AddRange(go.components.OfType<MonoBehaviour>());
-			return all;
+			return InOrder(all);
+		}
+
+		static List<MonoBehaviour> InOrder(List<MonoBehaviour> behaviours)
+		{
+			int order;
+			return behaviours.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out order) ? order : 0).ToList();
 		}
 
 		static void StepCoroutines(bool endOfFrame)
@@ -181,7 +190,7 @@ namespace UnityEngine
 			{
 				List<MonoBehaviour> built = pendingAwake;
 				pendingAwake = null;
-				foreach (MonoBehaviour b in built) if (!b.destroyed && b.gameObject.activeInHierarchy) b.Activate();
+				foreach (MonoBehaviour b in InOrder(built)) if (!b.destroyed && b.gameObject.activeInHierarchy) b.Activate();
 			}
 			if (pendingOperation != null) { pendingOperation.isDone = true; pendingOperation.progress = 1f; pendingOperation = null; }
 		}
