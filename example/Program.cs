@@ -20,7 +20,8 @@ public static class Program
 		{
 			string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0) continue;
-			float[] n = w.Skip(1).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+			float f;
+			float[] n = w.Skip(1).Select(s => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : float.NaN).ToArray();
 			switch (w[0])
 			{
 				case "tap": Tap(new Vector2(n[0], n[1])); break;

@@ -53,6 +53,26 @@ public class Job01DragTests
 	}
 
 	[Fact]
+	public void InARoomWithoutABottomFloorAnItemDroppedAboveNothingIsLetGo()
+	{
+		DraggableItem bun = null;
+		string log = Scene.Log(() =>
+		{
+			Scene.Restaurant(() =>
+			{
+				GameObject floor = GameObject.Find("FloorSurfaceBottom");
+				floor.name = "Floor";
+				floor.transform.position = new Vector3(30, -4.25f, 0);
+			});
+			bun = Scene.Find<DraggableItem>("Bun");
+			Scene.Drag(bun.gameObject, new Vector3(-5, 3, 0));
+		});
+
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(bun.IsBeingDragged);
+	}
+
+	[Fact]
 	public void AnItemDroppedOverTheEndOfASlopedShelfIsPulledInsideItsOutline()
 	{
 		Scene.Restaurant(() =>

@@ -75,6 +75,20 @@ public class Job03CharacterTests
 	}
 
 	[Fact]
+	public void Job03AnItemAboveBothHandsMakesTheFreeOneReachForIt()
+	{
+		Program.Atlas("Graphics/Restaurant/Items_" + Utilities.Instance.TextureSuffix() + "/Items_2", 1.7f, 0.4f, "Tray");
+		Load(false, "Tray");
+		GameObject bun = GameObject.Find("Bun"), tray = GameObject.Find("Tray");
+		Drop(bun, anton.leftArmSpriteRenderer.transform.position);
+		Assert.Same(bun, anton.ItemInLeftHand);
+
+		Hold(tray, anton.transform.position + new Vector3(0, 0.2f, 0));
+		Assert.Same(tray, anton.rightArmSpriteRenderer.GetComponent<FollowLimb>().TargetItem);
+		Assert.Null(anton.leftArmSpriteRenderer.GetComponent<FollowLimb>().TargetItem);
+	}
+
+	[Fact]
 	public void Job04HatsStackOnTheHeadGoTogetherAndRefuseOtherItems()
 	{
 		Load(false, "Hat_1", "Hat_2", "Glass");

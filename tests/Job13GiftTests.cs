@@ -94,4 +94,23 @@ public class Job13GiftTests
 		Host.Run(1);
 		Assert.Single(Object.FindObjectsOfType<DraggableGashapon>());
 	}
+
+	[Fact]
+	public void APresentOpenedBeforeTheRoomWasSavedStaysOpenAndSilent()
+	{
+		Program.Register();
+		StorePrefab<DraggableGift>("Prefabs/Store/items/", "Items_4", "Present_Red", "Present_Red_Open");
+		Scene.Restaurant(() =>
+		{
+			GameObject present = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefabs/Store/items/Present_Red"));
+			present.name = "Present_Red";
+			present.transform.parent = GameObject.Find("LooseItems").transform;
+			present.transform.position = new Vector3(0, -3, 0);
+			present.GetComponent<DraggableGift>().hasBeenUnwrapped = true;
+		});
+
+		DraggableGift gift = Scene.Find<DraggableGift>("Present_Red");
+		Assert.Equal("Present_Red_Open", gift.GetComponent<SpriteRenderer>().sprite.name);
+		Assert.False(Job15ToggleTests.Playing("puff"));
+	}
 }

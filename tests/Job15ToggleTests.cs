@@ -150,4 +150,36 @@ public class Job15ToggleTests
 		Host.Run(2);
 		Assert.Equal(new Vector3(3, 3, 0), fridgeDoor.transform.position);
 	}
+
+	[Fact]
+	public void AnimationsWithoutFramesOrItemToggleWithoutErrors()
+	{
+		Program.Register();
+		AnimatedSprite sign = null, neon = null;
+		string log = Scene.Log(() =>
+		{
+			Scene.Restaurant(() =>
+			{
+				// on when the room was saved, its frames missing
+				GameObject go = Thing("Sign", new Vector3(-3, 3, 0), "Sign");
+				sign = go.AddComponent<AnimatedSprite>();
+				sign.loop = true;
+				sign.hasBeenToggled = true;
+				go.AddComponent<TappableItem>();
+				// a looping animation that is no item, as the map's are
+				neon = Animate<AnimatedSprite>(Thing("Neon", new Vector3(-1, 3, 0), "Neon"));
+				neon.loop = true;
+			});
+			Tap("Sign");
+			neon.ToggleState();
+			Host.Run(0.5f);
+			neon.ToggleState();
+			Host.Run(0.5f);
+		});
+
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(sign.IsPlaying());
+		Assert.False(neon.IsPlaying());
+		Assert.Equal("Neon", Sprite("Neon"));
+	}
 }

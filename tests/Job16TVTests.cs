@@ -52,5 +52,12 @@ public class Job16TVTests
 		Scene.Drag(bun, new Vector3(0, 1.5f, 0));
 		Assert.NotSame(tvSurface.transform, bun.transform.parent);
 		Assert.Same(tvSurface.transform, disc2.transform.parent);
+
+		// off and on again with the disc inside: it stays in, not on the stack
+		Scene.Tap(tvSurface.transform.position);
+		Scene.Tap(tvSurface.transform.position);
+		Assert.Same(tvSurface.transform, disc2.transform.parent);
+		Assert.DoesNotContain(disc2.GetComponent<GeneralItem>(), tvSurface.discStackSurface.ItemsOnSurface.ToArray());
+		Assert.True(gif.isPlaying && gif.clipPath.EndsWith("movie2.gif"));
 	}
 }

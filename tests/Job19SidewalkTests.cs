@@ -37,4 +37,16 @@ public class Job19SidewalkTests
 		Assert.Equal(0f, Camera.main.transform.position.y, 2);
 		Assert.True(visitor.transform.position.x > RoomDimensions.Instance.CameraWidth / 2 + 1);
 	}
+
+	[Fact]
+	public void InARoomWhoseSidewalkCannotBeDraggedTheButtonStillLinesCharactersUp()
+	{
+		Scene.Restaurant(() => GameObject.Find("Sidewalk").name = "SidewalkArt");
+		Character anton = Scene.Find<SidewalkCharacterPositioner>("SidewalkCharacterPositioner").CharactersOnSidewalk[0];
+
+		Scene.Tap(GameObject.Find("SidewalkButton").transform.position);
+		Assert.True(anton.IsWalking && Job15ToggleTests.Playing("characterWalkFast"));
+		Host.Run(2);
+		Assert.InRange(anton.transform.localPosition.x - anton.SidewalkPosition.x, -0.21f, 0.21f);
+	}
 }

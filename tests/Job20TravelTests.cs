@@ -152,4 +152,30 @@ public class Job20TravelTests
 		Assert.Equal("FloorSurfaceBottom", ParentOf("Steak"));
 		Assert.DoesNotContain("<string>Restaurant_Bun</string>", File.ReadAllText(SaveFile));
 	}
+
+	[Fact]
+	public void ARoomsFirstVisitRecordsWhatItsCharactersHoldButWhatHasLeftIt()
+	{
+		Scene.Restaurant();
+		// a save where the Restaurant was never entered, but Anton's Bun has left it
+		PersistentData data = new PersistentData { HasBeenInitialized = true };
+		foreach (string room in new[] { "Park", "Restaurant", "FamilyHome", "HavannasRoom", "PoliceStation", "Store" })
+			data.SceneDatas.Add(new SceneData { SceneName = room });
+		data.SceneDatas[1].RemovedTravelObjectDatas.Add(new TravelObjectData { UniqueID = "Restaurant_Bun" });
+		data.Save(SaveFile);
+		Host.Scenes["Restaurant"] = () =>
+		{
+			Program.BuildRestaurant();
+			Character anton = Scene.Character(new Vector3(3, -2.5f, 0), "Restaurant_Anton");
+			GameObject.Find("Bun").transform.parent = anton.leftArmSpriteRenderer.transform;
+			GameObject.Find("Steak").transform.parent = anton.rightArmSpriteRenderer.transform;
+		};
+
+		Enter("Restaurant");
+		string save = File.ReadAllText(SaveFile);
+		int held = save.IndexOf("<CharactersWithItemsInScene>");
+		string heldItems = save.Substring(held, save.IndexOf("</CharactersWithItemsInScene>") - held);
+		Assert.Contains("UniqueID=\"Restaurant_Steak\"", heldItems);
+		Assert.DoesNotContain("UniqueID=\"Restaurant_Bun\"", heldItems);
+	}
 }

@@ -21,6 +21,8 @@ public class Job22BackToMapTests
 		Host.Touch(1, TouchPhase.Moved, Scene.Screen(bun.position + Vector3.up * 2));
 		Host.Frame();
 		Assert.Equal(held, bun.position);
+		if (withSceneSwitch)
+			Assert.Equal(Color.white, Scene.Find<SpriteRenderer>("SceneSwitchFade").sprite.texture.GetPixel(0, 0));
 
 		Host.Run(1);
 		Assert.Equal("Map", Application.loadedLevelName);

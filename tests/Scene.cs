@@ -49,6 +49,17 @@ public static class Scene
 		return Program.Item<T>(name, parent ?? GameObject.Find("LooseItems").transform, at, "Restaurant", "Items_1");
 	}
 
+	// What the game logs while the action runs; the engine logs an exception thrown in a message and goes on.
+	public static string Log(Action run)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { run(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	public static Vector2 Screen(Vector3 world) { return Program.ScreenPoint(world); }
 
 	public static void Tap(Vector3 world) { Program.Tap(Screen(world)); }

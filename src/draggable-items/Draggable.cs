@@ -566,7 +566,7 @@ public class DraggableItem : TappableItem, IInputReceiver {
 		
 		foreach( RaycastHit2D hit in hits ) {
 			DraggableItem item = hit.collider.gameObject.GetComponent<DraggableItem>();
-			if(item is DraggableItem) {
+			if(item is DraggableItem && item != this) {
 				return StateChangeRecipeBank.testSetNewState(transform.gameObject,item.gameObject, false);
 			}
 		}     
@@ -861,7 +861,7 @@ public class DraggableItem : TappableItem, IInputReceiver {
 			targetPosY = transform.position.y;
 		}
 		
-		if(!(this is DraggableCharacter) && !(targetSurface is ContainerSurface)) {
+		if(targetSurface != null && !(this is DraggableCharacter) && !(targetSurface is ContainerSurface)) {
 			Character lowestChar = SurfaceManager.Instance.LowestCharacterAtPosition(new Vector3(transform.position.x, targetPosY, transform.position.z));
 			if(lowestChar != null) {
 				targetPosY = lowestChar.draggableCharacter.GetBottomPos();
@@ -904,7 +904,7 @@ public class DraggableItem : TappableItem, IInputReceiver {
 			targetSurface.AddItemToSurface(this, targetHookPos.y);
 			
 			RunMoveToPositionAnimation(targetHookPos);
-		} else {
+		} else if(targetSurface != null) {
 			targetSurface.AddItemToSurface(this, targetPosY);
 			RunFallDownAnimation(targetPosY, targetPosX, withBounce, targetSurface);
 		}

@@ -72,7 +72,7 @@ public class InputManager : MonoBehaviour
 			return;
 		}
 
-		if (info.dragged)
+		if (info.dragged || touch.phase == TouchPhase.Canceled)
 		{
 			info.receiver.DragEnded(touch.position, info.startPosition, touch.deltaTime, touch.fingerId);
 		}

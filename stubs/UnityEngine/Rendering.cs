@@ -116,7 +116,14 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		Color[] pixels;
+
 		public Texture2D(int width, int height) { w = width; h = height; name = ""; }
+
+		// A new texture's contents are undefined until set: here they read as clear. Apply uploads to the GPU: none here.
+		public void SetPixel(int x, int y, Color color) { if (pixels == null) pixels = new Color[w * h]; pixels[y * w + x] = color; }
+		public Color GetPixel(int x, int y) { return pixels == null ? Color.clear : pixels[y * w + x]; }
+		public void Apply() { }
 	}
 
 	public sealed class Sprite : Object

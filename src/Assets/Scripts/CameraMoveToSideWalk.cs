@@ -22,6 +22,11 @@ public class CameraMoveToSideWalk : MonoBehaviour
 		}
 	}
 
+	void OnEnable()
+	{
+		this.SubscribeToEvent<Button.ButtonEvent>(OnToggleSideWalk);
+	}
+
 	void OnDisable()
 	{
 		this.UnsubscribeFromEvent<Button.ButtonEvent>(OnToggleSideWalk);

@@ -433,10 +433,13 @@ public class Character : MonoBehaviour
 		isSleeping = false;
         isSittingDown = false;
         
-        if (leftLegSpriteRenderer == null || rightLegSpriteRenderer == null || leftLegDefaultSprite == null || rightLegDefaultSprite == null) return;
+        if (leftLegSpriteRenderer == null || rightLegSpriteRenderer == null) return;
 
-        leftLegSpriteRenderer.sprite = leftLegDefaultSprite;
-		rightLegSpriteRenderer.sprite = rightLegDefaultSprite;
+        if (leftLegDefaultSprite != null && rightLegDefaultSprite != null)
+        {
+            leftLegSpriteRenderer.sprite = leftLegDefaultSprite;
+            rightLegSpriteRenderer.sprite = rightLegDefaultSprite;
+        }
 		
 		// if holding item, revert back to holding item sprite
 		if (itemInRightHand == null) rightArmSpriteRenderer.sprite = rightArmDefaultSprite;

@@ -39,6 +39,11 @@ public class SidewalkCharacterPositioner : MonoBehaviour
 		
 	}
 	
+	void OnEnable()
+	{
+		this.SubscribeToEvent<Button.ButtonEvent>(OnToggleSideWalk);
+	}
+	
 	void OnDisable()
 	{
 		this.UnsubscribeFromEvent<Button.ButtonEvent>(OnToggleSideWalk);
@@ -62,7 +67,8 @@ public class SidewalkCharacterPositioner : MonoBehaviour
 	
 	public void  EnterSidewalk()
 	{
-		draggableSidewalk.UpdateMinAndMaxPositions (true);
+		if (draggableSidewalk != null)
+			draggableSidewalk.UpdateMinAndMaxPositions (true);
 		
 		// Figure out who is first, and which way people should walk
 		

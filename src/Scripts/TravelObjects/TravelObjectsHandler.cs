@@ -301,7 +301,7 @@ public class TravelObjectsHandler : MonoBehaviour
 			travelObjectData.TexturePath = tod.TexturePath;
 			travelObjectData.Parent = tod.Parent;
 			travelObjectData.CombinedFrom = tod.CombinedFrom;
-			if (travelObjectData.CombinedFrom.Count > 2)
+			if (travelObjectData.CombinedFrom.Count > 4)
 			{
 				Debug.LogError("ERROR!!!! Combined from list is too long for " + travelObjectData.UniqueID);
 			}
@@ -842,7 +842,7 @@ public class TravelObjectsHandler : MonoBehaviour
 				if (currentSceneData.RemovedTravelObjectDatas.Find((TravelObjectData s) => s.UniqueID == childItemData.uniqueID) != null)
 				{
 					flag = true;
-					break;
+					continue;
 				}
 				if (!flag)
 				{

@@ -21,7 +21,7 @@ public class DraggableGift : DraggableItem
 		
 		if (hasBeenUnwrapped)
 		{
-			openGiftWrap();
+			openGiftWrap(true);
 		}
 	}
 	
@@ -106,7 +106,7 @@ public class DraggableGift : DraggableItem
 		int maximumSpecialGfts = 8;
 		
 		openedGiftWrap[] alreadyOpenedPresents = FindObjectsOfType(typeof(openedGiftWrap)) as openedGiftWrap[];
-		if (alreadyOpenedPresents.Length < maximumSpecialGfts && UnityEngine.Random.Range(0, 3) == 1)
+		if (fromStart || (alreadyOpenedPresents.Length < maximumSpecialGfts && UnityEngine.Random.Range(0, 3) == 1))
 		{
 			string spriteName = gameObject.name + "_Open";
 	

@@ -49,7 +49,7 @@ public class Sidewalk : MonoBehaviour
 			Sprite sprite = SpriteTextureLoader.GetSprite(path, "Sidewalk_" + i);
 			if(sprite == null)
 			{
-				sprite = Resources.Load<Sprite>(path + "_" + i);
+				sprite = Resources.Load<Sprite>(path + "Sidewalk_" + i);
 			}
 			
 			sprites.Add(sprite);

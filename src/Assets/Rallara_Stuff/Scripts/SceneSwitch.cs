@@ -66,6 +66,8 @@ public class SceneSwitch : MonoBehaviour
 	SpriteRenderer CreateFader()
 	{
 		Texture2D texture = new Texture2D(1, 1);
+		texture.SetPixel(0, 0, Color.white);
+		texture.Apply();
 		SpriteRenderer fader = Camera.main.AddChild<SpriteRenderer>();
 		fader.name = "SceneSwitchFade";
 		fader.sprite = Sprite.Create(texture, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f), 1f);

@@ -149,6 +149,7 @@ public class RecipeBank : MonoBehaviour
                             result.renderer.enabled = false;
                             if (itemTest.GetComponent<ToggleRadio>())
                             {
+                                AudioHelper.StopClipWithName(itemTest.GetComponent<ToggleRadio>().musicName, itemTest.transform);
                                 itemTest.GetComponent<ToggleRadio>().musicName = "musicTooHot";
                                 itemTest.GetComponent<ToggleRadio>().ToggleState();
                                 if (!itemTest.GetComponent<ToggleRadio>().hasBeenToggled)

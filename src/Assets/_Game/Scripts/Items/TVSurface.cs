@@ -63,7 +63,8 @@ public class TVSurface : Surface {
 	}
 
 	public void loadMovie(MovieDisc inMovie){
-		this.unloadCurrentMovie();
+		if(currentMovie != inMovie)
+			this.unloadCurrentMovie();
 		currentMovie = inMovie;
 		
 		//placeDiscInsidePlayer in case we need this because we are loading from a bed?

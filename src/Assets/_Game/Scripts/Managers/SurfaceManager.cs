@@ -246,7 +246,7 @@ public class SurfaceManager : MonoBehaviour {
 		foreach(RaycastHit2D hit in hits)
 		{
 			CharacterHandSurface handSurface = hit.collider.gameObject.GetComponent<CharacterHandSurface>();
-			if(handSurface != null) {
+			if(handSurface != null && SurfaceIsValidForItem(handSurface, item)) {
 				nearbyHandSurfaces.Add(handSurface);
 			}
 		}

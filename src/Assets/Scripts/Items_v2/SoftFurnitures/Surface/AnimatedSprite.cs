@@ -46,6 +46,8 @@ public class AnimatedSprite : BaseToggleSprite
 		if(hasBeenToggled)
 		{
 			LoadSprites ();
+			if(animationSprites == null)
+				return;
 
 			if(!loop)
 			{
@@ -159,7 +161,7 @@ public class AnimatedSprite : BaseToggleSprite
 			LoadSprites();
 		}
 		
-		if(animationSprites!=null && animationSprites.Count == 0)
+		if(animationSprites==null || animationSprites.Count == 0)
 			return;
 		
 		if(loop && isPlaying)
@@ -187,8 +189,11 @@ public class AnimatedSprite : BaseToggleSprite
 			AudioHelper.stopEventSound(transform, turnOn);
 			AudioHelper.stopEventSound(transform, AudioParams.SoundEvents.toggleOnOff);
 			
-			AudioHelper.playEventSound(transform, turnOff,  GetComponent<GeneralItem>().audioType, false, 0.0f);
-			AudioHelper.playEventSound(transform, AudioParams.SoundEvents.toggleOnOff,  GetComponent<GeneralItem>().audioType, false, 0.0f);
+			if(GetComponent<GeneralItem>() != null)
+			{
+				AudioHelper.playEventSound(transform, turnOff,  GetComponent<GeneralItem>().audioType, false, 0.0f);
+				AudioHelper.playEventSound(transform, AudioParams.SoundEvents.toggleOnOff,  GetComponent<GeneralItem>().audioType, false, 0.0f);
+			}
 			return;
 		}
 		
