@@ -39,7 +39,7 @@ public class Job19SidewalkTests
 	}
 
 	[Fact]
-	public void InARoomWhoseSidewalkCannotBeDraggedTheButtonStillLinesCharactersUp()
+	public void InARoomWhoseSidewalkCannotBeDraggedCharactersStillLineUpAndLeaveIntoTheRoom()
 	{
 		Scene.Restaurant(() => GameObject.Find("Sidewalk").name = "SidewalkArt");
 		Character anton = Scene.Find<SidewalkCharacterPositioner>("SidewalkCharacterPositioner").CharactersOnSidewalk[0];
@@ -48,5 +48,8 @@ public class Job19SidewalkTests
 		Assert.True(anton.IsWalking && Job15ToggleTests.Playing("characterWalkFast"));
 		Host.Run(2);
 		Assert.InRange(anton.transform.localPosition.x - anton.SidewalkPosition.x, -0.21f, 0.21f);
+
+		Program.Drag(Scene.Screen(anton.transform.position), Scene.Screen(anton.transform.position + new Vector3(0, 6, 0)));
+		Assert.Equal("FloorSurfaceBottom", anton.transform.parent.name);
 	}
 }

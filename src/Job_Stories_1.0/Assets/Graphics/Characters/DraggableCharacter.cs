@@ -108,7 +108,7 @@ public class DraggableCharacter : DraggableItem
 		
 		AudioManager.Play(AudioParams.Create("pickUpCharacter", this.transform, 0.3f, false, .1f));
 		
-		if(character.IsOnSidewalk && draggableSidewalk.FollowingCharacter() == null)
+		if(character.IsOnSidewalk && draggableSidewalk != null && draggableSidewalk.FollowingCharacter() == null)
 		{
 			if(currentFingerId != -1)
 			{
