@@ -136,7 +136,7 @@ public class Job20TravelTests
 		Scene.Drag(GameObject.Find("Steak"), new Vector3(-2, 0, 0));
 		Back();
 		File.WriteAllText(SaveFile, "not a save");
-		Assert.True(data.Load(SaveFile));
+		Assert.False(data.Load(SaveFile));
 		Assert.True(data.SceneDatas.Count == 0 && !data.HasBeenInitialized);
 		Enter("Restaurant");
 		Assert.Equal("FloorSurfaceBottom", ParentOf("Steak"));

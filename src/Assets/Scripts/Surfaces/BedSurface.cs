@@ -41,7 +41,9 @@ public class BedSurface : TabletopSurface
 
 	public override void RemoveItemFromSurface (GeneralItem item)
 	{
-		taken = false;
+		if(item is DraggableCharacter) {
+			taken = false;
+		}
 		base.RemoveItemFromSurface (item);
 	}
 

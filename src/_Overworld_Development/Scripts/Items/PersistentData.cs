@@ -34,7 +34,10 @@ public class PersistentData
 		try
 		{
 			Stream stream 				= new FileStream(path, FileMode.Open);
-			LoadStream(stream);
+			if (!LoadStream(stream))
+			{
+				return false;
+			}
 		}
 		catch(FileNotFoundException)
 		{
@@ -50,7 +53,7 @@ public class PersistentData
 		return true;
 	}
 	
-	private void LoadStream(Stream stream)
+	private bool LoadStream(Stream stream)
 	{
 		XmlSerializer serializer 	= new XmlSerializer(typeof(PersistentData));
 		using (stream)
@@ -64,7 +67,7 @@ public class PersistentData
 			catch (Exception)
 			{
 				Debug.LogError("ERROR!! Save file can't be deserialized");
-				temp = new PersistentData();
+				return false;
 			}
 
 			this.ObjectsOnSidewalk	= temp.ObjectsOnSidewalk;
@@ -74,6 +77,7 @@ public class PersistentData
 			stream.Flush();
 			temp = null;
 		}
+		return true;
 	}
 	
 	public bool LoadFromResources(string path)

@@ -214,7 +214,7 @@ public class DraggableCharacter : DraggableItem
 				clipName = "fart0".Replace("0", UnityEngine.Random.Range(1, 7).ToString());
 			}
 			print("clipName: " + clipName);
-			if (clipName != "clipName")
+			if (clipName != "putInToilet")
 			{
 				AudioHelper.stopEventSound(this.transform, AudioParams.SoundEvents.custom);
 			}
